@@ -66,20 +66,20 @@ namespace UnityEngine
         {
             Input.taps = new HashSet<string>(taps);
             Time.time = ++_frame * Time.fixedDeltaTime;
-            foreach (MonoBehaviour script in Scripts().Where(s => !s.started))
+            foreach (MonoBehaviour script in Live<MonoBehaviour>().Where(s => !s.started))
             {
                 script.started = true;
                 Send(script, "Start");
             }
             Broadcast("FixedUpdate");
-            foreach (Rigidbody2D body in Live().SelectMany(g => g.components).OfType<Rigidbody2D>())
+            foreach (Rigidbody2D body in Live<Rigidbody2D>())
             {
                 body.transform.position += (Vector3)body.velocity * Time.fixedDeltaTime;
             }
             Resume(true);
             Broadcast("Update");
             Resume(false);
-            foreach (Animator animator in Live().SelectMany(g => g.components).OfType<Animator>())
+            foreach (Animator animator in Live<Animator>())
             {
                 animator.Tick();
             }
@@ -147,11 +147,14 @@ namespace UnityEngine
 
         internal static List<GameObject> Live() { return objects.Where(g => g.Live).ToList(); }
 
-        private static List<MonoBehaviour> Scripts() { return Live().SelectMany(g => g.components).OfType<MonoBehaviour>().ToList(); }
+        /// <summary>
+        /// The components of that type on the live objects, as they stand now.
+        /// </summary>
+        internal static List<T> Live<T>() { return Live().SelectMany(g => g.components).OfType<T>().ToList(); }
 
         private static void Broadcast(string message)
         {
-            foreach (MonoBehaviour script in Scripts().Where(s => s.started && s.gameObject.Live))
+            foreach (MonoBehaviour script in Live<MonoBehaviour>().Where(s => s.started && s.gameObject.Live))
             {
                 Send(script, message);
             }

@@ -32,7 +32,7 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            return Engine.Live().SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);
+            return Engine.Live<Component>().FirstOrDefault(type.IsInstanceOfType);
         }
     }
 
