@@ -44,7 +44,7 @@ public class SommoningUI : MonoBehaviour
         }
     }
 
-    IEnumerator DelayDestroyGylphPanel()
+    IEnumerator DelayDestroyGlyphPanel()
     {
         yield return new WaitForSeconds(0.15f);
         for (int i = 0; i < DestroyGlyphPanel.transform.childCount; i++)
@@ -78,7 +78,7 @@ public class SommoningUI : MonoBehaviour
 
         // The cancelled pair stays visible for 0.15 seconds before it is removed and replaced by
         // the effect.
-        StartCoroutine(DelayDestroyGylphPanel());
+        StartCoroutine(DelayDestroyGlyphPanel());
 
         rebuildStack(getStackChild(listIndex), summoningStack);
     }
