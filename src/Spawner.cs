@@ -65,24 +65,24 @@ public class Spawner : MonoBehaviour
         {
             Debug.Log("Spawner closed");
 
-            String tmp = "Attack: ";
+            String attackText = "Attack: ";
             foreach (DamageType t in AttackGlyphs)
             {
-                tmp += t.ToString();
+                attackText += t.ToString();
             }
-            String tmp2 = "Defence: ";
+            String defenceText = "Defence: ";
             foreach (DamageType t in DefenceGlyphs)
             {
-                tmp2 += t.ToString();
+                defenceText += t.ToString();
             }
-            String tmp3 = "Speed: ";
+            String speedText = "Speed: ";
             foreach (DamageType t in SpeedGlyphs)
             {
-                tmp3 += t.ToString();
+                speedText += t.ToString();
             }
-            Debug.Log(tmp);
-            Debug.Log(tmp2);
-            Debug.Log(tmp3);
+            Debug.Log(attackText);
+            Debug.Log(defenceText);
+            Debug.Log(speedText);
             SpawnerOpen = false;
             if (AttackGlyphs.Count > 0 || DefenceGlyphs.Count > 0 || SpeedGlyphs.Count > 0)
             {
@@ -332,11 +332,11 @@ public class Spawner : MonoBehaviour
 
     private void printGlyphStack()
     {
-        String tmp = "Stack: ";
+        String stackText = "Stack: ";
         foreach (DamageType t in CharacterManager.instance.PlayerCharacter.GlyphStack)
         {
-            tmp += t.ToString();
+            stackText += t.ToString();
         }
-        Debug.Log(tmp);
+        Debug.Log(stackText);
     }
 }
